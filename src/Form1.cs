@@ -1,0 +1,75 @@
+using ICSharpCode.SharpZipLib.Zip;
+using System.ComponentModel;
+using System.IO;
+using System.Net;
+
+namespace GSCStudioUpdater
+{
+    public partial class Form1 : Form
+    {
+        WebClient client = new WebClient();
+
+        public Form1()
+        {
+            InitializeComponent();
+            label1.Text = "Checking for updates";
+            button1.Enabled = false;
+            client.DownloadStringCompleted += Client_DownloadStringCompleted;
+            client.DownloadStringAsync(new Uri("https://updates.example/apps/GSCStudio/version.txt"));
+        }
+
+        private void Client_DownloadStringCompleted(object? sender, DownloadStringCompletedEventArgs e)
+        {
+            if (!File.Exists(Environment.CurrentDirectory + "/version.txt"))
+            {
+                if (MessageBox.Show("Updater will download the latest version avaliable.", "Unable to check version details.", MessageBoxButtons.OK) == DialogResult.OK)
+                {
+                    client.DownloadFileAsync(new Uri(e.Result.Split("|")[1]), Environment.CurrentDirectory + "/update.zip");
+                    client.DownloadFileCompleted += Client_DownloadFileCompleted;
+                    client.DownloadProgressChanged += Client_DownloadProgressChanged;
+                    StreamWriter sw = new StreamWriter(Environment.CurrentDirectory + "/version.txt");
+                    sw.Write(e.Result.Split("|")[0]);
+                    sw.Close();
+                }
+                return;
+            }
+            if (File.ReadAllText(Environment.CurrentDirectory + "/version.txt") == e.Result.Split("|")[0])
+            {
+                MessageBox.Show("You have the latest version installed");
+                this.Close();
+                return;
+            }
+            client.DownloadFileAsync(new Uri(e.Result.Split("|")[1]), Environment.CurrentDirectory + "/update.zip");
+            client.DownloadFileCompleted += Client_DownloadFileCompleted;
+            client.DownloadProgressChanged += Client_DownloadProgressChanged;
+            StreamWriter sw2 = new StreamWriter(Environment.CurrentDirectory + "/version.txt");
+            sw2.Write(e.Result.Split("|")[0]);
+            sw2.Close();
+        }
+
+        private void Client_DownloadProgressChanged(object? sender, DownloadProgressChangedEventArgs e)
+        {
+            progressBar1.Style = ProgressBarStyle.Blocks;
+            progressBar1.Value = e.ProgressPercentage;
+            label1.Text = "Downloading update...";
+        }
+
+        private void Client_DownloadFileCompleted(object? sender, AsyncCompletedEventArgs e)
+        {
+            string inFile = Environment.CurrentDirectory + "/update.zip";
+            string outPath = Environment.CurrentDirectory;
+            FastZip fastZip = new FastZip();
+            string fileFilter = null;
+            label1.Text = "Extracting update..";
+            fastZip.ExtractZip(inFile, outPath, fileFilter);
+            File.Delete(Environment.CurrentDirectory + "/update.zip");
+            label1.Text = "Update Finished";
+            button1.Enabled = true;
+        }
+
+        private void button1_Click(object sender, EventArgs e)
+        {
+            this.Close();
+        }
+    }
+}
