@@ -64,6 +64,7 @@ namespace GSCStudioUpdater
             // 
             AutoScaleDimensions = new SizeF(7F, 15F);
             AutoScaleMode = AutoScaleMode.Font;
+            Font = new Font("Segoe UI", 9F, FontStyle.Regular, GraphicsUnit.Point);
             ClientSize = new Size(435, 99);
             Controls.Add(button1);
             Controls.Add(progressBar1);

@@ -15,7 +15,7 @@ namespace GSCStudioUpdater
             label1.Text = "Checking for updates";
             button1.Enabled = false;
             client.DownloadStringCompleted += Client_DownloadStringCompleted;
-            client.DownloadStringAsync(new Uri("https://updates.example/apps/GSCStudio/version.txt"));
+            client.DownloadStringAsync(new Uri(Environment.GetEnvironmentVariable("UPDATER_VERSION_URL") ?? "https://updates.example/apps/GSCStudio/version.txt"));
         }
 
         private void Client_DownloadStringCompleted(object? sender, DownloadStringCompletedEventArgs e)
@@ -24,26 +24,26 @@ namespace GSCStudioUpdater
             {
                 if (MessageBox.Show("Updater will download the latest version avaliable.", "Unable to check version details.", MessageBoxButtons.OK) == DialogResult.OK)
                 {
-                    client.DownloadFileAsync(new Uri(e.Result.Split("|")[1]), Environment.CurrentDirectory + "/update.zip");
+                    client.DownloadFileAsync(new Uri(e.Result.Split('|')[1]), Environment.CurrentDirectory + "/update.zip");
                     client.DownloadFileCompleted += Client_DownloadFileCompleted;
                     client.DownloadProgressChanged += Client_DownloadProgressChanged;
                     StreamWriter sw = new StreamWriter(Environment.CurrentDirectory + "/version.txt");
-                    sw.Write(e.Result.Split("|")[0]);
+                    sw.Write(e.Result.Split('|')[0]);
                     sw.Close();
                 }
                 return;
             }
-            if (File.ReadAllText(Environment.CurrentDirectory + "/version.txt") == e.Result.Split("|")[0])
+            if (File.ReadAllText(Environment.CurrentDirectory + "/version.txt") == e.Result.Split('|')[0])
             {
                 MessageBox.Show("You have the latest version installed");
                 this.Close();
                 return;
             }
-            client.DownloadFileAsync(new Uri(e.Result.Split("|")[1]), Environment.CurrentDirectory + "/update.zip");
+            client.DownloadFileAsync(new Uri(e.Result.Split('|')[1]), Environment.CurrentDirectory + "/update.zip");
             client.DownloadFileCompleted += Client_DownloadFileCompleted;
             client.DownloadProgressChanged += Client_DownloadProgressChanged;
             StreamWriter sw2 = new StreamWriter(Environment.CurrentDirectory + "/version.txt");
-            sw2.Write(e.Result.Split("|")[0]);
+            sw2.Write(e.Result.Split('|')[0]);
             sw2.Close();
         }
 
