@@ -3,8 +3,8 @@
 # VERSION|http://127.0.0.1:PORT/update.zip and update.zip, a zip of FOLDER's contents.
 # Usage: stubs/update-server.sh VERSION FOLDER [PORT]
 set -e
-version=$1 folder=$(cd "$2" && pwd) port=${3:-8765}
+version=$1 port=${3:-8765}
 dir=$(mktemp -d)
-(cd "$folder" && python3 -m zipfile -c "$dir/update.zip" ./*)
+(cd "$2" && python3 -m zipfile -c "$dir/update.zip" ./*)
 printf '%s|http://127.0.0.1:%s/update.zip' "$version" "$port" > "$dir/version.txt"
 cd "$dir" && exec python3 -m http.server "$port" --bind 127.0.0.1
