@@ -20,16 +20,19 @@ namespace GSCStudioUpdater
 
         private void Client_DownloadStringCompleted(object? sender, DownloadStringCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message, "Unable to check for updates.");
+                this.Close();
+                return;
+            }
             if (!File.Exists(Environment.CurrentDirectory + "/version.txt"))
             {
                 if (MessageBox.Show("Updater will download the latest version avaliable.", "Unable to check version details.", MessageBoxButtons.OK) == DialogResult.OK)
                 {
-                    client.DownloadFileAsync(new Uri(e.Result.Split('|')[1]), Environment.CurrentDirectory + "/update.zip");
+                    client.DownloadFileAsync(new Uri(e.Result.Split('|')[1]), Environment.CurrentDirectory + "/update.zip", e.Result.Split('|')[0]);
                     client.DownloadFileCompleted += Client_DownloadFileCompleted;
                     client.DownloadProgressChanged += Client_DownloadProgressChanged;
-                    StreamWriter sw = new StreamWriter(Environment.CurrentDirectory + "/version.txt");
-                    sw.Write(e.Result.Split('|')[0]);
-                    sw.Close();
                 }
                 return;
             }
@@ -39,12 +42,9 @@ namespace GSCStudioUpdater
                 this.Close();
                 return;
             }
-            client.DownloadFileAsync(new Uri(e.Result.Split('|')[1]), Environment.CurrentDirectory + "/update.zip");
+            client.DownloadFileAsync(new Uri(e.Result.Split('|')[1]), Environment.CurrentDirectory + "/update.zip", e.Result.Split('|')[0]);
             client.DownloadFileCompleted += Client_DownloadFileCompleted;
             client.DownloadProgressChanged += Client_DownloadProgressChanged;
-            StreamWriter sw2 = new StreamWriter(Environment.CurrentDirectory + "/version.txt");
-            sw2.Write(e.Result.Split('|')[0]);
-            sw2.Close();
         }
 
         private void Client_DownloadProgressChanged(object? sender, DownloadProgressChangedEventArgs e)
@@ -56,12 +56,21 @@ namespace GSCStudioUpdater
 
         private void Client_DownloadFileCompleted(object? sender, AsyncCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message, "Unable to download the update.");
+                this.Close();
+                return;
+            }
             string inFile = Environment.CurrentDirectory + "/update.zip";
             string outPath = Environment.CurrentDirectory;
             FastZip fastZip = new FastZip();
             string fileFilter = null;
             label1.Text = "Extracting update..";
             fastZip.ExtractZip(inFile, outPath, fileFilter);
+            StreamWriter sw = new StreamWriter(Environment.CurrentDirectory + "/version.txt");
+            sw.Write(e.UserState);
+            sw.Close();
             File.Delete(Environment.CurrentDirectory + "/update.zip");
             label1.Text = "Update Finished";
             button1.Enabled = true;

@@ -40,7 +40,6 @@ namespace GSCStudioUpdater.Tests
                     context.Response.Close();
                 }
             }) { IsBackground = true }.Start();
-            Environment.SetEnvironmentVariable("UPDATER_VERSION_URL", "http://127.0.0.1:8766/version.txt");
         }
 
         static string NewFolder()
@@ -48,8 +47,9 @@ namespace GSCStudioUpdater.Tests
             return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
         }
 
-        void Start(string localVersion)
+        void Start(string localVersion, string url = "http://127.0.0.1:8766/version.txt")
         {
+            Environment.SetEnvironmentVariable("UPDATER_VERSION_URL", url);
             Environment.CurrentDirectory = NewFolder();
             if (localVersion != null)
             {
@@ -125,6 +125,21 @@ namespace GSCStudioUpdater.Tests
             Start(null);
             Run();
             AssertExtracted();
+        }
+
+        // Nothing listens on 127.0.0.1:8767: the first case fails the check, the second the download.
+        [Theory]
+        [InlineData("http://127.0.0.1:8767/version.txt")]
+        [InlineData("broken.txt")]
+        public void FailureIsReportedAndKeepsTheOldVersion(string url)
+        {
+            string manifest = Path.Combine(NewFolder(), "broken.txt");
+            File.WriteAllText(manifest, "2.0|http://127.0.0.1:8767/update.zip");
+            Start("1.0", new Uri(new Uri(manifest), url).AbsoluteUri);
+            Run();
+            Assert.False(clicked || timedOut);
+            Assert.False(File.Exists("a.txt"));
+            Assert.Equal("1.0", File.ReadAllText("version.txt"));
         }
     }
 }
