@@ -30,9 +30,9 @@ namespace GSCStudioUpdater
             {
                 if (MessageBox.Show("Updater will download the latest version avaliable.", "Unable to check version details.", MessageBoxButtons.OK) == DialogResult.OK)
                 {
-                    client.DownloadFileAsync(new Uri(e.Result.Split('|')[1]), Environment.CurrentDirectory + "/update.zip", e.Result.Split('|')[0]);
                     client.DownloadFileCompleted += Client_DownloadFileCompleted;
                     client.DownloadProgressChanged += Client_DownloadProgressChanged;
+                    client.DownloadFileAsync(new Uri(e.Result.Split('|')[1]), Environment.CurrentDirectory + "/update.zip", e.Result.Split('|')[0]);
                 }
                 return;
             }
@@ -42,9 +42,9 @@ namespace GSCStudioUpdater
                 this.Close();
                 return;
             }
-            client.DownloadFileAsync(new Uri(e.Result.Split('|')[1]), Environment.CurrentDirectory + "/update.zip", e.Result.Split('|')[0]);
             client.DownloadFileCompleted += Client_DownloadFileCompleted;
             client.DownloadProgressChanged += Client_DownloadProgressChanged;
+            client.DownloadFileAsync(new Uri(e.Result.Split('|')[1]), Environment.CurrentDirectory + "/update.zip", e.Result.Split('|')[0]);
         }
 
         private void Client_DownloadProgressChanged(object? sender, DownloadProgressChangedEventArgs e)
