@@ -65,9 +65,8 @@ namespace GSCStudioUpdater
             string inFile = Environment.CurrentDirectory + "/update.zip";
             string outPath = Environment.CurrentDirectory;
             FastZip fastZip = new FastZip();
-            string fileFilter = null;
             label1.Text = "Extracting update..";
-            fastZip.ExtractZip(inFile, outPath, fileFilter);
+            fastZip.ExtractZip(inFile, outPath, null);
             StreamWriter sw = new StreamWriter(Environment.CurrentDirectory + "/version.txt");
             sw.Write(e.UserState);
             sw.Close();
